@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Dordevel;
+using IDChecker = Dordevel.IDChecker;
 
 public class PolicyChecker : MonoBehaviour
 {

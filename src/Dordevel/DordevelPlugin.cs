@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Policy;
 using UnityEngine;
 using UnityEngine.UI;
 using Dordevel.IDChecker;
@@ -57,6 +56,14 @@ namespace Dordevel
 			CanShowPersonalizedAds = PolicyChecker.CanShowPersonalizedAds;
 			Debug.Log("GDPR personalized allowed: " + CanShowPersonalizedAds);
 			PreInit();
+		}
+
+		private void OnApplicationFocus(bool hasFocus)
+		{
+			if (hasFocus)
+			{
+				((MopubNetwork)NetworksFactory.GetWrapperFor(AdNetwork.Mopub)).OnApplicationFocus();
+			}
 		}
 
 		private void Update()

@@ -13,5 +13,13 @@ namespace Dordevel
         [SerializeField]
         private int targetValue = 30;
         #endregion
+
+        #region Runtime methods
+
+        private void Awake()
+        {
+            Application.targetFrameRate = targetValue;
+        }
+        #endregion
     }
 }

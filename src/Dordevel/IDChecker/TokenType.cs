@@ -1,0 +1,9 @@
+namespace Dordevel.IDChecker
+{
+    public enum TokenType
+    {
+        Amplitude,
+        Mopub_interstitial,
+        Mopub_rewarded
+    }
+}

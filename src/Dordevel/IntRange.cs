@@ -1,0 +1,11 @@
+using System;
+
+namespace Dordevel
+{
+    [Serializable]
+    public struct IntRange
+    {
+        public int min;
+        public int max;
+    }
+}

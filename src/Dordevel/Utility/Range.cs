@@ -1,0 +1,11 @@
+using System;
+
+namespace Dordevel.Utility
+{
+    [Serializable]
+    public struct Range
+    {
+        public float min;
+        public float max;
+    }
+}
