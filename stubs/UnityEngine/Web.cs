@@ -7,10 +7,9 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	// A real HTTP GET on one shared HttpClient (its default handler honours HttpClient.DefaultProxy).
+	// A real HTTP GET; each request's HttpClient takes HttpClient.DefaultProxy as it stands then.
 	public class WWW : CustomYieldInstruction
 	{
-		static readonly HttpClient client = new HttpClient();
 		readonly Task<(string text, string error)> task;
 
 		public WWW(string url)
@@ -22,6 +21,7 @@ namespace UnityEngine
 		{
 			try
 			{
+				using var client = new HttpClient();
 				using var r = await client.GetAsync(url).ConfigureAwait(false);
 				string body = await r.Content.ReadAsStringAsync().ConfigureAwait(false);
 				return r.IsSuccessStatusCode ? (body, null) : ("", $"{(int)r.StatusCode} {r.ReasonPhrase}");
