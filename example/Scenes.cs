@@ -98,6 +98,7 @@ namespace ExampleHost
             EngineHost.SetField(particles.GetComponent<ObjectPool>(), "prefab", particlesPrefab);
 
             var camera = Root("Main Camera");
+            camera.transform.position = new Vector3(0, 8, -10);
             camera.AddComponent<TargetFollower>();
 
             var barrier = Root("Barrier");

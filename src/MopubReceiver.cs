@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -121,7 +122,7 @@ public class MopubReceiver : MonoBehaviour
             {
                 float price = 0;
 
-                if (float.TryParse(nameAndPrice[2], out price))
+                if (float.TryParse(nameAndPrice[2], NumberStyles.Float, CultureInfo.InvariantCulture, out price))
                 {
                     string placement = nameAndPrice[0] + "|" + nameAndPrice[1];
                     bool findPlacement = false;

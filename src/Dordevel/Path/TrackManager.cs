@@ -61,6 +61,7 @@ namespace Dordevel.Path
       Clear();
 
       pathList = new List<PathSegment>();
+      lastSpawnedSegment = null;
       nextSpawnPosition = startTransform.position;
 
       // The first segment clears the wall facing back-right. Since wall keys point toward the
@@ -152,15 +153,15 @@ namespace Dordevel.Path
         passedSegment.Init();
         passedSegment.transform.position = nextSpawnPosition;
 
-        Vector3 newDirection = GetRandomDirection();
-        nextSpawnPosition = passedSegment.transform.position + newDirection * SLOT_STEP;
-
         //Hide walls with link on the pathSegment;
         var clearDir = (passedSegment.transform.position - lastSpawnedSegment.transform.position).normalized;
         passedSegment.ClearInDirection(clearDir);
         lastSpawnedSegment?.ClearInDirection(-clearDir);
 
         lastSpawnedSegment = passedSegment;
+        // Needs lastSpawnedSegment to be set, as in Init.
+        Vector3 newDirection = GetRandomDirection();
+        nextSpawnPosition = passedSegment.transform.position + newDirection * SLOT_STEP;
       }
     }
 
