@@ -18,7 +18,7 @@ using Xunit;
 public static class App
 {
     private static readonly StandInServer server = new StandInServer();
-    private static readonly string prefsPath = Path.Combine(Path.GetTempPath(), "dordevel-tests-prefs.json");
+    private static readonly string prefsPath = Path.Combine(Path.GetTempPath(), $"dordevel-tests-prefs-{Environment.ProcessId}.json");
 
     public static StringWriter Log { get; private set; } = new StringWriter();
 

@@ -28,9 +28,23 @@ public class MoPubAndroid : MoPubBase
         MoPubManager.Later(() => MoPubManager.RaiseSdkInitialized(configuration.AdUnitId));
     }
 
+    /// <summary>
+    /// The dialog loads, or fails when fill is off.
+    /// </summary>
     public static void LoadConsentDialog()
     {
-        MoPubManager.Later(MoPubManager.RaiseConsentDialogLoaded);
+        bool fills = Fill;
+        MoPubManager.Later(() =>
+        {
+            if (fills)
+            {
+                MoPubManager.RaiseConsentDialogLoaded();
+            }
+            else
+            {
+                MoPubManager.RaiseConsentDialogFailed("NO_FILL");
+            }
+        });
     }
 
     public static void ShowConsentDialog()

@@ -64,6 +64,7 @@ public class MoPubManager : MonoBehaviour
 
     internal static void RaiseSdkInitialized(string adUnit) => OnSdkInitializedEvent?.Invoke(adUnit);
     internal static void RaiseConsentDialogLoaded() => OnConsentDialogLoadedEvent?.Invoke();
+    internal static void RaiseConsentDialogFailed(string error) => OnConsentDialogFailedEvent?.Invoke(error);
     internal static void RaiseConsentStatusChanged(string status, string oldStatus, bool canCollect) => OnConsentStatusChangedEvent?.Invoke(status, oldStatus, canCollect);
     internal static void RaiseInterstitialLoaded(string adUnit) => OnInterstitialLoadedEvent?.Invoke(adUnit);
     internal static void RaiseInterstitialFailed(string adUnit, string error) => OnInterstitialFailedEvent?.Invoke(adUnit, error);
