@@ -22,7 +22,7 @@ public static class JsonArrayUtility
 
 			result = items.Items;
 		}
-		catch (ArgumentOutOfRangeException e)
+		catch (ArgumentException e)
 		{
 			Debug.LogErrorFormat("Unity Garririx: JsonArrayUtility can't parse next message: {0}\nError message: {1}", json, e);
 		}
