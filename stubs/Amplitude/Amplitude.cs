@@ -11,7 +11,7 @@ public class Amplitude
     public static Amplitude Instance => instance ?? (instance = new Amplitude());
 
     /// <summary>
-    /// Writes each call to the log when set.
+    /// The SDK's own debug output; the stand-in logs what it keeps either way.
     /// </summary>
     public bool logging;
 
@@ -63,9 +63,6 @@ public class Amplitude
 
     private void Log(string message)
     {
-        if (logging)
-        {
-            Debug.Log("Amplitude: " + message);
-        }
+        Debug.Log("Amplitude: " + message);
     }
 }
