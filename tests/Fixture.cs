@@ -19,6 +19,8 @@ public static class App
 {
     private static readonly StandInServer server = new StandInServer();
     private static readonly string prefsPath = Path.Combine(Path.GetTempPath(), $"dordevel-tests-prefs-{Environment.ProcessId}.json");
+    private static readonly string repliesPath = Path.Combine(Path.GetTempPath(), $"dordevel-tests-replies-{Environment.ProcessId}");
+    private static readonly StandInServer replies = new StandInServer(repliesPath);
 
     public static StringWriter Log { get; private set; } = new StringWriter();
 
@@ -60,6 +62,16 @@ public static class App
     {
         SceneManager.LoadScene(0);
         Assert.True(Scenes.RunUntil(() => UnityEngine.Object.FindObjectOfType<AcceptAnalytics>()?.SessionStartAccepted == true));
+    }
+
+    /// <summary>
+    /// Until the next Quit, the game's server answers the experiments request with this text.
+    /// </summary>
+    public static void ReplyExperiments(string json)
+    {
+        Directory.CreateDirectory(Path.Combine(repliesPath, "api"));
+        File.WriteAllText(Path.Combine(repliesPath, "api", "getExperiments"), json);
+        replies.UseAsProxy();
     }
 
     public static void Run(float seconds)

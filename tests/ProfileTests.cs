@@ -208,5 +208,28 @@ public class ProfileTests
         Play(1);
         Assert.True(Amplitude.Instance.OptOut);
         Assert.Empty(Ev);
+        Assert.Empty(Amplitude.Instance.UserProperties);
+    }
+
+    [Fact]
+    public void SoundButtonShowsFirstLaunchExperiment()
+    {
+        App.Fresh();
+        App.ReplyExperiments("{\"Items\":[{\"ExperimentName\":\"sounds_off\",\"CustomGameSettings\":{\"soundsAreEnabled\":false}}]}");
+        App.Launch();
+        Click("SoundButton");
+        Assert.True(S.SoundsAreEnabled);
+        Assert.Equal(1f, AudioListener.volume);
+    }
+
+    [Fact]
+    public void ExperimentWithoutSettingsGivesDefaults()
+    {
+        App.Fresh();
+        App.ReplyExperiments("{\"Items\":[{\"ExperimentName\":\"bare\"}]}");
+        App.Launch();
+        Assert.Equal("bare", U.ActiveExperiment);
+        Assert.True(S.SoundsAreEnabled);
+        Assert.Equal("1.0", S.CurrentVersion);
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Dordevel;
 using Dordevel.Environments;
@@ -24,6 +25,8 @@ public class WorldTests
     static List<Transform> Walls(PathSegment s) => s.transform.Find("Walls").Cast<Transform>().ToList();
     static int Stars(PathSegment s) => s.transform.Find("StarAnchor").Cast<Transform>().Count(t => t.gameObject.activeSelf);
     static AudioSource Audio => GameObject.Find("One shot audio")?.GetComponent<AudioSource>();
+    static List<ParticleSystem> Effects => (List<ParticleSystem>)typeof(BlowingParticlesManager)
+        .GetField("activeParticlesList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Object.FindObjectOfType<BlowingParticlesManager>());
 
     static void Exit(Component c, Collider o) => c.gameObject.SendMessage("OnTriggerExit", o);
     static GameState Play(int seed = 1)
@@ -69,10 +72,11 @@ public class WorldTests
         Assert.Equal(0, Gs.StarsCollected);
         Assert.Empty(Segs().Except(segs));
         Assert.Null(GameObject.Find("StarParticles(Clone)"));
+        Assert.Empty(Effects);
         Assert.True(Segs().Sum(Stars) > 0);
     }
 
-    // Job 2: passed segments count and the oldest move ahead with a new star roll; trees recycle.
+    // Job 2: passed segments count and the oldest move ahead, holding one star after a new roll; trees recycle.
     [Fact]
     public void Recycle()
     {
@@ -93,7 +97,7 @@ public class WorldTests
         {
             Assert.Equal(-S, after[i].transform.position.z - after[i - 1].transform.position.z, 4);
         }
-        Assert.Equal(stars.Select((n, i) => i < 11 ? n + 1 : n), segs.Select(Stars));
+        Assert.Equal(stars.Select((n, i) => i < 11 ? 1 : n), segs.Select(Stars));
         var z = Kids<Trees>("Forest").Select(t => t.transform.position.z).ToList();
         Assert.Equal(new[] { -20f }.Concat(Enumerable.Range(1, 9).Select(i => -2f * i)), z);
     }
@@ -116,6 +120,7 @@ public class WorldTests
         Assert.True(fx.activeSelf);
         App.Run(0.2f);
         Assert.False(fx.activeSelf);
+        Assert.Empty(Effects);
         var loose = new GameObject("Loose");
         loose.AddComponent<BoxCollider>();
         loose.AddComponent<StarCollectible>();
@@ -189,16 +194,17 @@ public class WorldTests
         Assert.Equal(-10f, f.transform.position.z, 1);
     }
 
-    // The jump to twice the offset when the target is farther than maxDistance.
+    // Farther than maxDistance, the camera jumps to the target plus the offset and stays there.
     [Fact]
     public void Jump()
     {
         App.Fresh();
         var p = new GameObject("P") { tag = "Player" };
         var f = new GameObject("C").AddComponent<TargetFollower>();
-        p.transform.position = new Vector3(30, 0, 0);
-        EngineHost.Frame();
-        Assert.Equal(new Vector3(30, 0, -20), f.transform.position);
+        f.transform.position = new Vector3(0, 8, -10);
+        p.transform.position = new Vector3(40, 0, 0);
+        App.Run(1);
+        Assert.Equal(new Vector3(40, 8, -10), f.transform.position);
     }
 
     // Job 7: the frame rate is locked; the measured rate is drawn in textColor.
@@ -284,6 +290,19 @@ public class WorldTests
             Assert.False(Walls(segs[i]).OrderBy(w => Vector3.Distance(w.position, a)).First().gameObject.activeSelf);
         }
         Assert.Equal(39, segs.SelectMany(Walls).Count(w => !w.gameObject.activeSelf));
+    }
+
+    // A tree reused in the next game moves one step when it is passed.
+    [Fact]
+    public void TreesReused()
+    {
+        Launch();
+        EngineHost.SetField(Object.FindObjectOfType<ForestManager>(), "respawnAfterCount", 1);
+        Play();
+        Play(2);
+        var first = Kids<Trees>("Forest").OrderByDescending(t => t.transform.position.z).First();
+        Exit(first, Pc);
+        Assert.Equal(-20f, first.transform.position.z);
     }
 
     // A segment is recycled only after respawnAfterCount different segments pass, and a repeated exit is ignored.

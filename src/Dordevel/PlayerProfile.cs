@@ -76,6 +76,8 @@ namespace Dordevel
                         // launches of the same build.
                         randomSetting.CustomGameSettings.CurrentVersion = Application.version;
                         gameSettings.Init(randomSetting.CustomGameSettings);
+                        // The sound button read the settings at its Start, before these arrived.
+                        FindObjectOfType<UserInterface.SoundUiButton>()?.Init();
                         userProperties.UpdateActiveExperiment(randomSetting.ExperimentName);
                     }
                     AcceptAnalytics.Instance.SessionStart();

@@ -108,11 +108,11 @@ namespace Dordevel
             }
 
             newPosition = targetToFollow.transform.position + offsetValue;
-            // When farther than maxDistance, it jumps directly to twice the offset instead of
-            // easing; with the default offset that is (0, 16, -20).
+            // When farther than maxDistance, it jumps directly to the target plus the offset instead
+            // of easing.
             if (fastTransformEnabled && IsTooFar())
             {
-                newPosition = targetToFollow.transform.position + offsetValue * 2.0f;
+                newPosition = targetToFollow.transform.position + offsetValue;
             }
             else if (smoothFollowing)
             {

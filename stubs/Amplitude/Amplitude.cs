@@ -1,6 +1,6 @@
 // Stand-in for the Amplitude analytics SDK (an analytics service, not rebuilt): nothing is sent;
-// it keeps the events and user properties it is given while not opted out, so that a run can read
-// them. See README.md.
+// it keeps the events and user properties it is given once initialised and while not opted out,
+// so that a run can read them. See README.md.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -41,7 +41,7 @@ public class Amplitude
 
     public void logEvent(string eventName, IDictionary<string, object> eventProperties)
     {
-        if (OptOut)
+        if (OptOut || ApiKey == null)
         {
             return;
         }
@@ -52,7 +52,7 @@ public class Amplitude
 
     public void setUserProperty(string property, object value)
     {
-        if (OptOut)
+        if (OptOut || ApiKey == null)
         {
             return;
         }

@@ -97,8 +97,12 @@ namespace UnityEngine
 		public static T FromJson<T>(string json)
 		{
 			if (string.IsNullOrEmpty(json)) return default;
-			try { return JsonConvert.DeserializeObject<T>(json, settings); }
+			T result;
+			try { result = JsonConvert.DeserializeObject<T>(json, settings); }
 			catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message, e); }
+			// As Unity's serializer does, no [Serializable] class field is left null.
+			if (result != null && !result.GetType().IsValueType) Ser.Fill(result, 0);
+			return result;
 		}
 		class FieldsOnly : DefaultContractResolver
 		{

@@ -241,6 +241,10 @@ namespace UnityEngine
 					if (v != null) f.SetValue(o, v);
 				}
 				if (v != null && IsData(t) && depth < 7) Fill(v, depth + 1);
+				// Elements of an array or List of [Serializable] classes are filled the same way.
+				Type e = t.IsArray ? t.GetElementType() : IsList(t) ? t.GetGenericArguments()[0] : null;
+				if (v is IList items && e != null && IsData(e) && depth < 7)
+					for (int i = 0; i < items.Count; i++) Fill(items[i] = items[i] ?? New(e), depth + 1);
 			}
 		}
 		internal static void CopyFields(object from, object to, Dictionary<object, object> map, int depth)

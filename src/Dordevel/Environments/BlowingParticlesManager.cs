@@ -71,7 +71,7 @@ namespace Dordevel.Environments
     }
 
     /// <summary>
-    /// Stops and hides every tracked effect, but the list itself keeps its entries.
+    /// Stops and hides every tracked effect and empties the list.
     /// </summary>
     public void Clear()
     {
@@ -85,18 +85,20 @@ namespace Dordevel.Environments
         item.Stop();
         objectPool.HideGameObject(item.gameObject);
       }
+      activeParticlesList.Clear();
     }
 
     /// <summary>
-    /// Entries are hidden but never removed from the list, so the list grows with every pickup.
+    /// Finished effects are hidden and leave the list.
     /// </summary>
     private void ClearExpired()
     {
-      foreach (var item in activeParticlesList)
+      for (int i = activeParticlesList.Count - 1; i >= 0; i--)
       {
-        if (!item.isPlaying)
+        if (!activeParticlesList[i].isPlaying)
         {
-          objectPool.HideGameObject(item.gameObject);
+          objectPool.HideGameObject(activeParticlesList[i].gameObject);
+          activeParticlesList.RemoveAt(i);
         }
       }
     }

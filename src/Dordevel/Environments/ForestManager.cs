@@ -51,8 +51,9 @@ namespace Dordevel.Environments
       {
         GameObject newGameObject = objectPool.GetNewGameObject();
         Trees trees = newGameObject.GetComponent<Trees>();
-        // Subscribes again each time Init runs. A tree reused from the pool may already hold this
-        // handler, so it could fire twice.
+        // A tree reused from the pool may already hold this handler; it is removed first, so it
+        // fires once.
+        trees.PassedEvent -= ReplaceTrees;
         trees.PassedEvent += ReplaceTrees;
 
         newGameObject.SetActive(true);

@@ -45,6 +45,13 @@ namespace Dordevel.Path
 
     public void TryToSpawn()
     {
+      // A star still held from the last roll goes back to the pool first, so the anchor holds one
+      // at most.
+      if (collectibleGameObject != null && collectibleGameObject.activeSelf && collectibleGameObject.transform.parent == collectibleTransform)
+      {
+        collectiblesManager.MarkAsCollected(collectibleGameObject.GetComponent<StarCollectible>());
+      }
+
       if (TimeToSpawn())
       {
         collectibleGameObject = collectiblesManager.GetCollectibleObject();
