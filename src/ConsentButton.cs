@@ -5,7 +5,7 @@ public class ConsentButton : MonoBehaviour
     private void Awake()
     {
         var isEuUser = PolicyChecker.IsEuUser();
-        // PolicyChecker.Start must run first, because IsEuUser reads its instance.
+        // IsEuUser reads no PolicyChecker instance, so this runs before or after its Start.
         gameObject.SetActive(isEuUser);
     }
 

@@ -102,6 +102,8 @@ public class MopubReceiver : MonoBehaviour
         {
             ParseServerPrices(request.text, true);
         }
+
+        request.Dispose();
     }
 
     private void ParseServerPrices(string text, bool loadedFromServer)

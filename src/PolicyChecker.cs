@@ -115,7 +115,7 @@ public class PolicyChecker : MonoBehaviour
     {
         AndroidJavaClass playerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject activity = playerClass.GetStatic<AndroidJavaObject>("currentActivity");
-        return instance.contestDialogClass.CallStatic<bool>("isEuUser", activity);
+        return new AndroidJavaClass("com.dordevel.consent.gdpr.ContestDialog").CallStatic<bool>("isEuUser", activity);
     }
 
     public static void ShowDialog(bool forceAsk, System.Action<bool> onClose)

@@ -45,10 +45,14 @@ public class ConsentTests
         Assert.Null(Object.FindObjectOfType<PolicyChecker>());
     }
 
-    [Fact] // Job 3: the button shows only in the EU and asks again despite a stored answer.
+    [Fact] // Job 3: the button shows only in the EU, in the consent scene too, and asks again despite a stored answer.
     public void ConsentButtonAsksEuUsersAgain()
     {
-        Start(true);
+        App.Fresh();
+        bool shownInConsentScene = true;
+        EngineHost.Scenes[0] += () => shownInConsentScene = new GameObject("ConsentButton").AddComponent<ConsentButton>().gameObject.activeSelf;
+        App.Launch();
+        Assert.False(shownInConsentScene);
         Assert.Null(GameObject.Find("ConsentButton"));
         App.Fresh();
         CultureInfo.CurrentCulture = new CultureInfo("de-DE");

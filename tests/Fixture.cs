@@ -39,7 +39,7 @@ public static class App
     }
 
     /// <summary>
-    /// The app quits; as a new process, it starts with the SDKs' static state cleared.
+    /// The app quits; as a new process, it starts with the SDKs' static state and the policy checker's instance cleared.
     /// </summary>
     public static void Quit()
     {
@@ -53,6 +53,7 @@ public static class App
                 field.SetValue(null, null);
             }
         }
+        typeof(PolicyChecker).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
     }
 
     /// <summary>

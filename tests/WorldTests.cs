@@ -292,7 +292,7 @@ public class WorldTests
         Assert.Equal(39, segs.SelectMany(Walls).Count(w => !w.gameObject.activeSelf));
     }
 
-    // A tree reused in the next game moves one step when it is passed.
+    // A tree reused in the next game moves one step when it is passed; a forest brings its own pool.
     [Fact]
     public void TreesReused()
     {
@@ -303,6 +303,7 @@ public class WorldTests
         var first = Kids<Trees>("Forest").OrderByDescending(t => t.transform.position.z).First();
         Exit(first, Pc);
         Assert.Equal(-20f, first.transform.position.z);
+        Assert.NotNull(new GameObject("F").AddComponent<ForestManager>().GetComponent<Dordevel.Utility.ObjectPool>());
     }
 
     // A segment is recycled only after respawnAfterCount different segments pass, and a repeated exit is ignored.

@@ -118,7 +118,7 @@ namespace Dordevel
             {
                 // The step is scaled by deltaTime; at 60 fps and speed 3 it covers about 5% of the
                 // gap per frame.
-                newPosition = Vector3.Slerp(transform.position, newPosition, Time.deltaTime * speedMovement);
+                newPosition = Vector3.Lerp(transform.position, newPosition, Time.deltaTime * speedMovement);
             }
 
             // Disabled axes keep the current coordinate, so the follower moves only along enabled

@@ -50,17 +50,6 @@ namespace UnityEngine
 		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 		public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
-		// Turns a's direction toward b's and lerps the length; Lerp for (near) zero or (anti)parallel vectors.
-		public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			float ma = a.magnitude, mb = b.magnitude;
-			if (ma < 1e-5f || mb < 1e-5f) return Lerp(a, b, t);
-			Vector3 na = a / ma, nb = b / mb;
-			float dot = Dot(na, nb), angle = (float)Math.Acos(dot) * t;
-			if (Math.Abs(dot) > 0.9999f) return Lerp(a, b, t);
-			return (na * (float)Math.Cos(angle) + (nb - na * dot).normalized * (float)Math.Sin(angle)) * (ma + (mb - ma) * t);
-		}
 	}
 
 	public struct Vector4

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 namespace UnityEngine
 {
 	// A real HTTP GET; each request's HttpClient takes HttpClient.DefaultProxy as it stands then.
-	public class WWW : CustomYieldInstruction
+	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		readonly Task<(string text, string error)> task;
 
@@ -33,6 +33,8 @@ namespace UnityEngine
 		public override bool keepWaiting => !task.IsCompleted;
 		public string text => isDone ? task.Result.text : "";
 		public string error => isDone ? task.Result.error : null;
+		// Each request's HttpClient is released when the request ends, so nothing is left to free.
+		public void Dispose() { }
 	}
 
 	// Wraps a value. As AndroidJavaClass(name) it binds to the C# class whose full name is the Java name.

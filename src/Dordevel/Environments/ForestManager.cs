@@ -5,7 +5,7 @@ using Dordevel.Utility;
 
 namespace Dordevel.Environments
 {
-  [RequireComponent(typeof(Object))]
+  [RequireComponent(typeof(ObjectPool))]
   public class ForestManager : MonoBehaviour
   {
     #region Properties

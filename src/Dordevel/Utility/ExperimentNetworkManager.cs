@@ -29,6 +29,7 @@ namespace Dordevel.Utility
             yield return request;
 
             RequstResult = String.IsNullOrEmpty(request.error) ? request.text : String.Empty;
+            request.Dispose();
             onLoaded?.Invoke();
         }
     }
