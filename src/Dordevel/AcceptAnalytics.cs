@@ -60,7 +60,7 @@ namespace Dordevel
         /// </summary>
         public void SessionStart()
         {
-            if (Singleton<AcceptAnalytics>.Instance.SessionStartAccepted)
+            if (Instance.SessionStartAccepted)
             {
                 return;
             }
@@ -68,7 +68,7 @@ namespace Dordevel
             analytics.InitAmplitude(GetTokenByType(TokenType.Amplitude));
 
             // External data (such as server values) are already initited and can use in analytic
-            Singleton<PlayerProfile>.Instance.UserProperties.IncrementSessionNumber();
+            PlayerProfile.Instance.UserProperties.IncrementSessionNumber();
             Amplitude.Instance.logEvent("session_start");
             // Set last, so a throw above allows a retry on the next call.
             sessionStartAccepted = true;
@@ -104,9 +104,9 @@ namespace Dordevel
             analytics.InitAmplitude(GetTokenByType(TokenType.Amplitude));
 
             var eventParams = new Dictionary<string, object>();
-            eventParams.Add("sessionNumber", Singleton<PlayerProfile>.Instance.UserProperties.SessionNumber);
+            eventParams.Add("sessionNumber", PlayerProfile.Instance.UserProperties.SessionNumber);
             Amplitude.Instance.logEvent("level_started", eventParams);
-            Debug.LogFormat("level_started: sessionNumber = {0}", Singleton<PlayerProfile>.Instance.UserProperties.SessionNumber);
+            Debug.LogFormat("level_started: sessionNumber = {0}", PlayerProfile.Instance.UserProperties.SessionNumber);
         }
         #endregion
     }

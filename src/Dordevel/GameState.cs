@@ -66,7 +66,7 @@ namespace Dordevel
             starsCollected = 0;
             segmentsPassed = 0;
 
-            GameInstance game = Singleton<GameInstance>.Instance;
+            GameInstance game = GameInstance.Instance;
             game.CollectiblesManager.Init();
             game.TrackManager.Init();
             game.ForestManager.Init();

@@ -30,7 +30,7 @@ namespace Dordevel.Path
 
     private void Awake()
     {
-      collectiblesManager = Singleton<GameInstance>.Instance.CollectiblesManager;
+      collectiblesManager = GameInstance.Instance.CollectiblesManager;
       pathSegment = GetComponent<PathSegment>();
       // This covers the first activation. Later rolls come from InitEvent, but PathSegment.Awake
       // may run Init before the subscription below.

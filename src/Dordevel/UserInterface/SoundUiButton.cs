@@ -45,9 +45,9 @@ namespace Dordevel.UserInterface
     public void Init()
     {
       isOn = true;
-      if (Singleton<PlayerProfile>.Instance != null)
+      if (PlayerProfile.Instance != null)
       {
-        isOn = Singleton<PlayerProfile>.Instance.CurrentSettings.SoundsAreEnabled;
+        isOn = PlayerProfile.Instance.CurrentSettings.SoundsAreEnabled;
       }
       UpdateView();
     }
@@ -60,9 +60,9 @@ namespace Dordevel.UserInterface
     {
       isOn = !isOn;
 
-      if (Singleton<PlayerProfile>.Instance != null)
+      if (PlayerProfile.Instance != null)
       {
-        Singleton<PlayerProfile>.Instance.CurrentSettings.SoundsAreEnabled = isOn;
+        PlayerProfile.Instance.CurrentSettings.SoundsAreEnabled = isOn;
       }
       UpdateView();
     }
