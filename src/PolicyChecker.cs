@@ -92,7 +92,7 @@ public class PolicyChecker : MonoBehaviour
                         LoadNextScene();
                     };
 
-                    MoPubManager.OnConsentStatusChangedEvent += (status, arg2, arg3) =>
+                    MoPubManager.OnConsentStatusChangedEvent += (status, oldStatus, canCollect) =>
                     {
                         Debug.Log("OnConsentStatusChangedEvent");
                         LoadNextScene();

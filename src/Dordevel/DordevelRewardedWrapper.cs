@@ -59,9 +59,7 @@ namespace Dordevel
 				if (!networkWrappers.ContainsKey(networksToInit[i]))
 				{
 					var netWrapper = NetworksFactory.GetWrapperFor(networksToInit[i]);
-					// The parameterless TryEnqueueCallback queues onComplete and OnClose queues
-					// onClose.
-					netWrapper.GetRewarded().OnInitRewarded(TryEnqueueCallback, OnClose);
+					netWrapper.GetRewarded().OnInitRewarded(OnComplete, OnClose);
 					networkWrappers.Add(networksToInit[i], netWrapper);
 				}
 			}
@@ -127,7 +125,7 @@ namespace Dordevel
 			}
 		}
 
-		private void TryEnqueueCallback()
+		private void OnComplete()
 		{
 			if (onComplete != null)
 			{

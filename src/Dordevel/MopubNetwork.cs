@@ -24,7 +24,7 @@ namespace Dordevel
         /// <summary>
         /// Which ad was shown last: 0 none, 1 interstitial, 2 rewarded; used to reload on focus.
         /// </summary>
-        private int lastTimeAdShown = 0;
+        private int lastShownAdType = 0;
 
         public void OnInitInterstitial()
         {
@@ -114,7 +114,7 @@ namespace Dordevel
         {
             UnityEngine.Debug.Log(GetType().Name + " interstitial show...");
             // Marks an interstitial so OnApplicationFocus reloads it on return.
-            lastTimeAdShown = 1;
+            lastShownAdType = 1;
             MoPubAndroid.ShowInterstitialAd(interstitialAdUnit);
         }
 
@@ -221,7 +221,7 @@ namespace Dordevel
         public void ShowRewarded()
         {
             UnityEngine.Debug.Log(GetType().Name + " rewarded show...");
-            lastTimeAdShown = 2;
+            lastShownAdType = 2;
             MoPubAndroid.ShowRewardedVideo(rewardedAdUnit);
         }
 
@@ -236,12 +236,12 @@ namespace Dordevel
         /// </summary>
         public void OnApplicationFocus()
         {
-            UnityEngine.Debug.Log("OnApplicationFocus " + lastTimeAdShown);
-            if (lastTimeAdShown == 2)
+            UnityEngine.Debug.Log("OnApplicationFocus " + lastShownAdType);
+            if (lastShownAdType == 2)
                 DordevelLocator.getPlugin().ExecuteWithDelay(0.5f, LoadRewarded);
-            else if (lastTimeAdShown == 1)
+            else if (lastShownAdType == 1)
                 DordevelLocator.getPlugin().ExecuteWithDelay(0.5f, LoadInterstitial);
-            lastTimeAdShown = 0;
+            lastShownAdType = 0;
         }
     }
 }

@@ -62,7 +62,7 @@ namespace Dordevel
                     // A null or empty result falls back to the default settings name, so
                     // ActiveExperiment is non-empty afterwards and the fetch is skipped next
                     // launch.
-                    ExperimentParametersContainer[] experimentParameters = JsonArrayUtility.FromJson<ExperimentParametersContainer>(experimentNetworkManager.RequstResult);
+                    ExperimentParametersContainer[] experimentParameters = JsonArrayUtility.FromJson<ExperimentParametersContainer>(experimentNetworkManager.RequestResult);
                     if (experimentParameters == null || experimentParameters.Length == 0)
                     {
                         userProperties.UpdateActiveExperiment(defaultSettingsName);

@@ -71,7 +71,7 @@ namespace Dordevel
         {
             if (updateFuction == EUpdateFunction.Update)
             {
-                Do();
+                FollowTarget();
             }
         }
 
@@ -80,7 +80,7 @@ namespace Dordevel
         {
             if (updateFuction == EUpdateFunction.FixedUpdate)
             {
-                Do();
+                FollowTarget();
             }
         }
 
@@ -88,7 +88,7 @@ namespace Dordevel
         {
             if (updateFuction == EUpdateFunction.LateUpdate)
             {
-                Do();
+                FollowTarget();
             }
         }
 
@@ -100,7 +100,7 @@ namespace Dordevel
         /// Runs from whichever update loop is selected, so the position changes once per frame or
         /// physics step.
         /// </summary>
-        private void Do()
+        private void FollowTarget()
         {
             if (targetToFollow == null)
             {

@@ -16,7 +16,7 @@ namespace Dordevel.Utility
         /// <summary>
         /// The server's answer; empty when the request failed.
         /// </summary>
-        public string RequstResult { get; private set; } = String.Empty;
+        public string RequestResult { get; private set; } = String.Empty;
 
         public void BeginLoading(Action onLoaded)
         {
@@ -28,7 +28,7 @@ namespace Dordevel.Utility
             WWW request = new WWW(experimentsUrl);
             yield return request;
 
-            RequstResult = String.IsNullOrEmpty(request.error) ? request.text : String.Empty;
+            RequestResult = String.IsNullOrEmpty(request.error) ? request.text : String.Empty;
             request.Dispose();
             onLoaded?.Invoke();
         }
