@@ -52,14 +52,6 @@ namespace UnityEngine
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
 	}
 
-	public struct Vector4
-	{
-		public float x, y, z, w;
-		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-		public static Vector4 one => new Vector4(1, 1, 1, 1);
-		public static implicit operator Vector3(Vector4 v) => new Vector3(v.x, v.y, v.z);
-	}
-
 	public struct Quaternion
 	{
 		public float x, y, z, w;

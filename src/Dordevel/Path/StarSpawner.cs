@@ -58,8 +58,7 @@ namespace Dordevel.Path
         collectibleGameObject.transform.SetParent(collectibleTransform);
         collectibleGameObject.transform.localPosition = Vector3.zero;
         collectibleGameObject.transform.localRotation = Quaternion.identity;
-        // Vector4.one converts implicitly to Vector3.one here.
-        collectibleGameObject.transform.localScale = Vector4.one;
+        collectibleGameObject.transform.localScale = Vector3.one;
       }
     }
 
