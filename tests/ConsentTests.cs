@@ -20,7 +20,7 @@ public class ConsentTests
         return id;
     }
 
-    [Fact] // Job 1: the answer is kept, MoPub starts with the interstitial id, scene 1 loads.
+    [Fact] // The answer is kept, MoPub starts with the interstitial id, scene 1 loads.
     public void AnswerStartsMoPubAndLoadsNextScene()
     {
         Assert.Equal("mopub-interstitial-unit-placeholder", Start(false));
@@ -29,7 +29,7 @@ public class ConsentTests
         Assert.Equal(1, Scene);
     }
 
-    [Fact] // Job 2: the first checker persists; a second one from a reload removes itself.
+    [Fact] // The first checker persists; a second one from a reload removes itself.
     public void SecondCheckerRemovesItself()
     {
         Start(true);
@@ -45,7 +45,7 @@ public class ConsentTests
         Assert.Null(Object.FindObjectOfType<PolicyChecker>());
     }
 
-    [Fact] // Job 3: the button shows only in the EU, in the consent scene too, and asks again despite a stored answer.
+    [Fact] // The button shows only in the EU, in the consent scene too, and asks again despite a stored answer.
     public void ConsentButtonAsksEuUsersAgain()
     {
         App.Fresh();
@@ -62,7 +62,7 @@ public class ConsentTests
         Assert.False(PolicyChecker.CanShowPersonalizedAds);
     }
 
-    [Fact] // Job 4: a "no" reaches the ads plugin and opts Amplitude out.
+    [Fact] // A "no" reaches the ads plugin and opts Amplitude out.
     public void NoReachesAdsAndAnalytics()
     {
         Start(false);

@@ -42,7 +42,7 @@ public class WorldTests
         App.Launch();
     }
 
-    // Job 1, and a second game: counts reset, segments reused from the pool, stars spawned after the collectibles clear, effects cleared.
+    // A game begins, then a second one: counts reset, segments reused from the pool, stars spawned after the collectibles clear, effects cleared.
     [Fact]
     public void Begin()
     {
@@ -76,7 +76,7 @@ public class WorldTests
         Assert.True(Segs().Sum(Stars) > 0);
     }
 
-    // Job 2: passed segments count and the oldest move ahead, holding one star after a new roll; trees recycle.
+    // Passed segments count and the oldest move ahead, holding one star after a new roll; trees recycle.
     [Fact]
     public void Recycle()
     {
@@ -102,7 +102,7 @@ public class WorldTests
         Assert.Equal(new[] { -20f }.Concat(Enumerable.Range(1, 9).Select(i => -2f * i)), z);
     }
 
-    // Job 3: a touched star counts, sounds, hides, and an effect plays there until it is done; an untracked star hides too.
+    // A touched star counts, sounds, hides, and an effect plays there until it is done; an untracked star hides too.
     [Fact]
     public void Star()
     {
@@ -129,7 +129,7 @@ public class WorldTests
         Assert.Equal(2, gs.StarsCollected);
     }
 
-    // Job 4: the barrier sounds for the player only; other tags count for no star, segment or tree.
+    // The barrier sounds for the player only; other tags count for no star, segment or tree.
     [Fact]
     public void Tags()
     {
@@ -155,7 +155,7 @@ public class WorldTests
         Assert.Equal(tz, Kids<Trees>("Forest").Select(t => t.transform.position));
     }
 
-    // Job 5: game over is raised once with the score parts; nothing counts after it.
+    // Game over is raised once with the score parts; nothing counts after it.
     [Fact]
     public void Over()
     {
@@ -175,7 +175,7 @@ public class WorldTests
         Assert.Equal(4, gs.TotalGameScore);
     }
 
-    // Job 6: one smooth step a frame on the chosen loop, the y axis left alone.
+    // One smooth step a frame on the chosen loop, the y axis left alone.
     [Fact]
     public void Camera()
     {
@@ -207,7 +207,7 @@ public class WorldTests
         Assert.Equal(new Vector3(40, 8, -10), f.transform.position);
     }
 
-    // Job 7: the frame rate is locked; the measured rate is drawn in textColor.
+    // The frame rate is locked; the measured rate is drawn in textColor.
     [Fact]
     public void Fps()
     {
@@ -223,7 +223,7 @@ public class WorldTests
         Assert.InRange(int.Parse(l.text.Split(' ')[0]), 1, 10);
     }
 
-    // Job 8: the helpers.
+    // The helpers.
     [Fact]
     public void Helpers()
     {
