@@ -107,12 +107,12 @@ namespace Dordevel
                 return;
             }
 
-            newPosition = targetToFollow.transform.position + offsetValue;
+            newPosition = targetToFollow.position + offsetValue;
             // When farther than maxDistance, it jumps directly to the target plus the offset instead
             // of easing.
             if (fastTransformEnabled && IsTooFar())
             {
-                newPosition = targetToFollow.transform.position + offsetValue;
+                newPosition = targetToFollow.position + offsetValue;
             }
             else if (smoothFollowing)
             {
